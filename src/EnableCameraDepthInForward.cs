@@ -1,0 +1,19 @@
+using UnityEngine;
+ 
+[RequireComponent(typeof(Camera))]
+public class EnableCameraDepthInForward : MonoBehaviour
+{
+    // Use this for initialization
+    void Start ()
+    {
+        Set();
+    }
+     
+    void Set ()
+    {
+        // Only switches depth on when no mode is set, so an existing mode such as DepthNormals is
+        // kept.
+        if(GetComponent<Camera>().depthTextureMode==DepthTextureMode.None)
+            GetComponent<Camera>().depthTextureMode=DepthTextureMode.Depth;
+    }
+}
