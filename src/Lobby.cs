@@ -106,9 +106,10 @@ public class Lobby : MonoBehaviour
 	void SetThiefPlayer(bool p)
 	{
 	    NetworkManager.ServerIsThief = p;
-	    if (p)
+	    if (p != Network.isServer)
 	    {
-	        // The label wording describes the client's role; on the server it reads inverted.
+	        // The wording follows this player's own role: p on the client, the opposite on the
+	        // server.
 	        textLbl.GetComponent<Text>().text = "Connected, you will play as the Guard";
         }
 		else

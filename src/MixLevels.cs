@@ -10,11 +10,11 @@ public class MixLevels : MonoBehaviour
     public AudioMixer masterMixer;
 
     /// <summary>
-    /// Static sliders must be assigned by other code before Start runs, or Start throws.
+    /// The sliders are wired by the scene, like masterMixer; Start throws if one is missing.
     /// </summary>
-    public static Slider sliderMaster;
-    public static Slider sliderSFX;
-    public static Slider sliderMusic;
+    public Slider sliderMaster;
+    public Slider sliderSFX;
+    public Slider sliderMusic;
 
     private void Start()
     {
