@@ -119,6 +119,7 @@ public class Lobby : MonoBehaviour
 	    if (Network.isServer)
 	    {
 	        NetworkManager.isRTS = !p;
+	        NetworkManager.isThief = p;
 	    }
 	    else
 	    {

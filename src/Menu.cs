@@ -125,12 +125,12 @@ public class Menu : MonoBehaviour
     }
 
     /// <summary>
-    /// Clearing lobbydata makes FixedUpdate poll the master server again.
+    /// Asks the lobby server again; OpenLobby clears the old list, so FixedUpdate polls until the
+    /// new one arrives.
     /// </summary>
     public void Refresh()
     {
-        checkingLobby = true;
-        lobbydata = null;
+        OpenLobby();
     }
 
     public void Back()
@@ -237,8 +237,7 @@ public class Menu : MonoBehaviour
             {
                 if (GUI.Button(GetRect(45f, 80f, 10f, 5f), "Refresh"))
                 {
-                    checkingLobby = true;
-                    lobbydata = null;
+                    OpenLobby();
                 }
                 if (GUI.Button(GetRect(45f, 90f, 10f, 5f), "Back"))
                 {

@@ -145,7 +145,7 @@ public class MusicScript : MonoBehaviour {
         {
             lastSeen -= timerTick * Time.deltaTime;
         }
-        else
+        if (lastSeen <= 0f)
         {
             // lastLastSeen above lastSeen means the countdown reached zero on this frame, so the
             // music switches back exactly once instead of restarting every frame.
