@@ -165,7 +165,7 @@ public static class Scenes
         painting.layer = 2;
         Box(painting, 3, 3, 3).isTrigger = true;
 
-        Obj("Red Zone", null, "Red", typeof(SpriteRenderer), typeof(ZoneTags)).At(0, 0.1f, 20);
+        Obj("Red Zone", null, "Red", typeof(SpriteRenderer), typeof(ZoneTags)).At(0, 0.1f, 20).GetComponent<SpriteRenderer>().color = new Color(1, 1, 1, 0);
         GameObject building = Obj("Building", null, "Untagged", typeof(PrepareSaturation));
         Obj("Hall Floor", building.transform, "Red", typeof(MeshRenderer)).GetComponent<MeshRenderer>().materials =
             new[] { new Material(Shader.Find("Transparent/DeSatShader")) };

@@ -209,6 +209,7 @@ namespace UnityEngine
             GameObject source = original as GameObject ?? ((Component)original).gameObject;
             Dictionary<Object, Object> map = new Dictionary<Object, Object>();
             GameObject copy = CloneObject(source, null, map);
+            copy.name += "(Clone)";
             foreach (Component c in map.Values.OfType<Component>().Where(c => !(c is Transform)))
                 Remap(c, map);
             AwakeAll(copy);

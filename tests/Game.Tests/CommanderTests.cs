@@ -101,7 +101,7 @@ public class CommanderTests
     public void J14_SecurityCameras()
     {
         Play.AsCommander();
-        Transform cam = GameObject.Find("Camera").transform;
+        Transform cam = GameObject.Find("Camera(Clone)").transform;
         Light spot = cam.GetChild(0).GetComponent<Light>();
         AudioSource sound = cam.GetComponent<AudioSource>();
         Network.sent.Clear();
@@ -184,7 +184,7 @@ public class CommanderTests
     public void A_thief_too_near_a_camera_or_behind_a_wall_is_not_seen()
     {
         Play.AsCommander();
-        CameraGuard cam = GameObject.Find("Camera").GetComponent<CameraGuard>();
+        CameraGuard cam = GameObject.Find("Camera(Clone)").GetComponent<CameraGuard>();
         Network.sent.Clear();
         MoveThief(3.5f, 2.5f, 30, 40);
         Assert.False(cam.SeeingPlayer);

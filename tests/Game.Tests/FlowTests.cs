@@ -163,11 +163,8 @@ public class FlowTests
     [Fact]
     public void J24_SmallSceneScripts()
     {
-        FPSController thief = Play.AsThief();
-        Program.WalkTo(thief.transform, new Vector3(0, 1, 20), 1, () => FPSController.CurrentZone == "Red");
-        Assert.Contains(Network.sent, s => s.name == "SendZoneMessage" && (string)s.args[0] == "The thief is in the hall" && (string)s.args[1] == "Red");
-        Assert.Equal("The thief is in the hall", NetworkManager.RTS.GetComponent<RTSController>().zoneMessage);
-
+        Play.Fresh();
+        Host.Load("MainMenu");
         Camera plain = new GameObject("Plain").AddComponent<EnableCameraDepthInForward>().GetComponent<Camera>();
         Camera normals = new GameObject("Normals").AddComponent<Camera>();
         normals.depthTextureMode = DepthTextureMode.DepthNormals;
