@@ -47,7 +47,6 @@ namespace UnityEngine
             scenes.Clear(); objects.Clear(); networkEvents.Clear(); errors.Clear(); debugLines.Clear();
             Resources.assets.Clear();
             level = pendingLevel = -1; quit = false; frameCount = 0;
-            Time.time = 0;
             Random.rng = new System.Random(0);
             Input.Reset(); GUI.Reset(); Screen.Reset(); Network.Reset(); PlayerPrefs.values.Clear();
             Physics.contacts.Clear(); GL.lines.Clear();
@@ -69,7 +68,6 @@ namespace UnityEngine
             {
                 frameCount++;
                 Time.deltaTime = Time.fixedDeltaTime = dt;
-                Time.time += dt;
                 debugLines.Clear(); GL.lines.Clear();
                 Broadcast(null);
                 List<Action> events = networkEvents.ToList();
@@ -224,7 +222,6 @@ namespace UnityEngine
             g.transform.SetParent(parent);
             g.transform.localPosition = source.transform.localPosition;
             g.transform.localRotation = source.transform.localRotation;
-            g.transform.localScale = source.transform.localScale;
             foreach (Component c in source.components.Skip(1))
             {
                 Component cc = (Component)typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(c, null);

@@ -116,7 +116,6 @@ namespace UnityEngine
         internal List<Transform> children = new List<Transform>();
         public Vector3 localPosition;
         public Quaternion localRotation = Quaternion.identity;
-        public Vector3 localScale = new Vector3(1, 1, 1);
 
         public Transform parent => parentField;
         /// <summary>Keeps the local pose, as Unity's SetParent(parent, false).</summary>
@@ -142,7 +141,6 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
         public Vector3 right => rotation * Vector3.right;
 
-        public int childCount => children.Count;
         public Transform GetChild(int i) => children[i];
         public Transform FindChild(string n) => children.FirstOrDefault(c => c.name == n);
         public IEnumerator GetEnumerator() => children.ToList().GetEnumerator();
@@ -186,7 +184,7 @@ namespace UnityEngine
 
     public static class Time
     {
-        public static float deltaTime, fixedDeltaTime, time;
+        public static float deltaTime, fixedDeltaTime;
     }
 
     public static class Application

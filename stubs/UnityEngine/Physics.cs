@@ -33,7 +33,7 @@ namespace UnityEngine
         public Vector3 center;
         public Vector3 size = new Vector3(1, 1, 1);
         internal override Vector3 center3 => transform.position + center;
-        internal override Vector3 half => Vector3.Scale(size, transform.localScale) / 2;
+        internal override Vector3 half => size / 2;
     }
 
     public class CharacterController : Collider

@@ -33,7 +33,7 @@ public class CommanderTests
         Assert.Equal(new[] { "guardRadarWhite", "guardCircleInActive", "guardNumber01", "guardRadarWhite", "guardCircleInActive", "guardNumber02" }, Markers());
 
         Rect marker = GUI.drawn.First(d => d.image != null && d.image.name.StartsWith("guardRadar")).rect;
-        Input.Click(new Vector3(marker.center.x, Screen.height - marker.center.y, 0));
+        Input.Click(new Vector3(marker.x + 32, Screen.height - marker.y - 32, 0));
         Host.Frame();
         Assert.True(guards[0].isSelected);
         Assert.False(guards[1].isSelected);
