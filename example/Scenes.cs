@@ -125,6 +125,8 @@ public static class Scenes
         lobby.textJoined = Label("Joined", lobbyScreen.transform);
         lobby.textLbl = screens.textLbl;
         lobby.loadingScreen = Hidden(Obj("Loading", root.transform));
+
+        Obj("White", Obj("Splash", null, "Untagged", typeof(Canvas)).transform, "Untagged", typeof(Image), typeof(FadeOut));
     }
 
     static void MPLobby()

@@ -43,8 +43,8 @@ public class CamTrans : MonoBehaviour
     void Update()
     {
         trans = false;
-        // When the camera passes y 30 it snaps to the end point and disables itself.
-        if (transform.position.y > 30f)
+        // When the camera is within 0.1 of the end point it snaps there and disables itself.
+        if (Vector3.Distance(transform.position, new Vector3(-10f, 30, -12f)) < 0.1f)
         {
             transform.position = new Vector3(-10f, 30, -12f);
             gameObject.GetComponent<CamTrans>().enabled = false;
@@ -58,8 +58,8 @@ public class CamTrans : MonoBehaviour
             Thief.SetActive(false);
 
             transform.LookAt(Thief.transform.parent);
-            // Lerping with a factor of deltaTime closes a share of the gap each frame, so y nears
-            // 30 but may not pass it; if it never exceeds 30 the script never stops.
+            // Lerping with a factor of deltaTime closes a share of the gap each frame, so the
+            // camera nears the end point without reaching it.
             transform.position = Vector3.Lerp(transform.position, new Vector3(-10f, 30, -12f), 1f * Time.deltaTime);
             currentAngle = new Vector3(
                     Mathf.LerpAngle(currentAngle.x, targetAngle.x, 3.5f * Time.deltaTime),

@@ -81,7 +81,6 @@ public class Menu : MonoBehaviour
         Debug.Log("Connecting to server at " + IPAddress);
         // Game servers always listen on port 25565, while the lobby server uses 25564.
         NetworkConnectionError netConErr = Network.Connect(IPAddress, 25565);
-        netConErr = NetworkConnectionError.NoError;
         if (netConErr != NetworkConnectionError.NoError)
         {
             networkError = "Connection Error: " + netConErr.ToString();
@@ -227,6 +226,8 @@ public class Menu : MonoBehaviour
                         }
                         else
                         {
+                            // SwitchSide reconnects to IPAddress.
+                            IPAddress = lobbydata[i].ip[0];
                             Application.LoadLevel("MPLobby");
                         }
                     }

@@ -143,12 +143,11 @@ public class menuScript : MonoBehaviour
 
 
 	/// <summary>
-	/// Stores the opposite of the current mode. Calling it again gives the same value, and nothing
-	/// changes until SaveOptions.
+	/// Flips the stored screen mode; nothing changes until SaveOptions.
 	/// </summary>
 	public void ScreenModeToggle()
 	{
-		if (!Screen.fullScreen)
+		if (!fullscreen)
 		{
 			fullscreen = true;
 		}

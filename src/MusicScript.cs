@@ -77,6 +77,8 @@ public class MusicScript : MonoBehaviour {
                 {
                     // Buffered, so a client that joins later also receives the spotted state.
                     GetComponent<NetworkView>().RPC("gotSpotted", RPCMode.OthersBuffered);
+                    // A new sighting inside the grace period ends the pending countdown.
+                    countingCD = false;
                 }
                 else
                 {
@@ -91,7 +93,7 @@ public class MusicScript : MonoBehaviour {
             {
                 // Starts the suspense countdown: with timerMax 38 and timerTick 1, suspense music
                 // lasts about 38 seconds unless the player gets out of range first.
-                lastSeen = timerMax;
+                lastSeen = lastLastSeen = timerMax;
                 countingCD = false;
                 isVisible = false;
                 audioSource.clip = sneaking_suspense;
@@ -147,8 +149,9 @@ public class MusicScript : MonoBehaviour {
         }
         if (lastSeen <= 0f)
         {
-            // lastLastSeen above lastSeen means the countdown reached zero on this frame, so the
-            // music switches back exactly once instead of restarting every frame.
+            // lastLastSeen above lastSeen means the countdown reached zero on this frame (starting
+            // it sets both, so an out-of-range thief ends it at once), so the music switches back
+            // exactly once instead of restarting every frame.
             if (!isStolen && lastLastSeen > lastSeen)
             {
                 isVisible = false;
@@ -181,7 +184,7 @@ public class MusicScript : MonoBehaviour {
     {
         isVisible = false;
         // Mirrors the host's unspot branch so both players hear the same suspense countdown.
-        lastSeen = timerMax;
+        lastSeen = lastLastSeen = timerMax;
         audioSource.clip = sneaking_suspense;
         audioSource.Play();
     }

@@ -26,6 +26,8 @@ public class PauseScript : MonoBehaviour
     public void Start()
     {
         anim = GetComponent<Animator>();
+        // A restarted level starts un-paused, whatever the last one ended with.
+        gameOver = false;
 
         thiefUI = GameObject.FindGameObjectWithTag("ThiefUI");
     }

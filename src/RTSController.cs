@@ -122,6 +122,7 @@ public class RTSController : MonoBehaviour
     {
         Destroy(GameObject.Find(name));
         treasureStolen = true;
+        MusicScript.isStolen = true;
     }
 
     void OnGUI()

@@ -11,6 +11,8 @@ public class RestartButton : MonoBehaviour
     private void Start()
     {
         nView = transform.GetComponent<NetworkView>();
+        // A quit from the last game must not quit this one.
+        PauseScript.quiting = false;
     }
 
     private void Update()

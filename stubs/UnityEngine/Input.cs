@@ -117,11 +117,16 @@ namespace UnityEngine
             new Resolution { width = 1920, height = 1080, refreshRate = 60 },
         };
         public static int width = 1280, height = 720;
-        public static bool fullScreen = true, lockCursor;
+        public static bool fullScreen = true;
+        public static bool lockCursor
+        {
+            get => Cursor.lockState == CursorLockMode.Locked;
+            set => Cursor.lockState = value ? CursorLockMode.Locked : CursorLockMode.None;
+        }
         public static Resolution[] resolutions => modes.ToArray();
         public static Resolution currentResolution => new Resolution { width = width, height = height, refreshRate = 60 };
 
-        internal static void Reset() { width = 1280; height = 720; fullScreen = true; lockCursor = false; }
+        internal static void Reset() { width = 1280; height = 720; fullScreen = true; }
         public static void SetResolution(int w, int h, bool full) { width = w; height = h; fullScreen = full; }
     }
 

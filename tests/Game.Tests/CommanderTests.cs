@@ -143,6 +143,10 @@ public class CommanderTests
         MoveThief(5, 1, 20, 2);
         Assert.Equal(AssetPool.suspense, music.clip);
         Assert.True(Play.Sent("gotSpotted"));
+        MoveThief(17, 1, 20, 30);
+        MoveThief(5, 1, 20, 60);
+        Assert.Equal(AssetPool.suspense, music.clip);
+        Assert.False(Play.Sent("gotUnSpotted"));
         MoveThief(17, 1, 20, 70);
         Assert.Equal(AssetPool.suspense, music.clip);
         Host.Frame(10);
@@ -153,7 +157,7 @@ public class CommanderTests
         Host.Frame(10, 0.2f);
         Assert.Equal(AssetPool.sneaking, music.clip);
 
-        MusicScript.isStolen = true;
+        Network.PeerRPC(NetworkManager.Thief.GetComponent<NetworkView>(), "StoleTreasure", "Golden Vase");
         Host.Frame();
         Assert.Equal(AssetPool.sneaking_escape, music.clip);
 
@@ -208,6 +212,17 @@ public class CommanderTests
         Assert.Equal(AssetPool.sneaking_suspense, music.clip);
         MoveThief(0, 1, 0, 1);
         Assert.True(Play.Sent("outOfRange"));
+        Assert.Equal(AssetPool.sneaking, music.clip);
+
+        MoveThief(5, 1, 20, 2);
+        MoveThief(30, 1, 20, 80);
+        Assert.Equal(AssetPool.sneaking, music.clip);
+
+        Play.AsThief();
+        music = GameObject.Find("Music").GetComponent<AudioSource>();
+        Network.PeerRPC(Play.View("Music"), "gotUnSpotted");
+        Network.PeerRPC(Play.View("Music"), "outOfRange");
+        Host.Frame();
         Assert.Equal(AssetPool.sneaking, music.clip);
     }
 }

@@ -22,6 +22,7 @@ public class FlowTests
         Assert.True(hud.enabled);
         Assert.Equal(CursorLockMode.Locked, Cursor.lockState);
         Play.Tap(KeyCode.Escape);
+        Assert.Equal(CursorLockMode.None, Cursor.lockState);
         pause.btnResume();
         Assert.False(screen.enabled);
         Assert.True(hud.enabled);
@@ -72,10 +73,25 @@ public class FlowTests
         Assert.Equal("SwitchSide", Application.loadedLevelName);
 
         Play.AsCommander();
+        Network.PeerRPC(NetworkManager.Thief.GetComponent<NetworkView>(), "ThiefLost");
+        Host.Frame();
+        Pause().AreYouSureRestart();
+        Host.Frame(2);
+        Assert.False(PauseScript.gameOver || Pause().PauseScreen.GetComponent<Canvas>().enabled);
         Pause().Exit();
         Host.Frame();
         Assert.True(Play.Sent("QuitLevel"));
         Assert.Equal("MainMenu", Application.loadedLevelName);
+
+        Network.sent.Clear();
+        GUI.ClickButton("Host");
+        Host.Frame();
+        Network.PeerJoins();
+        Host.Frame();
+        GameObject.Find("Lobby").GetComponent<Lobby>().StartTheGame();
+        Host.Frame(2);
+        Assert.Equal("prototype_model", Application.loadedLevelName);
+        Assert.False(Play.Sent("QuitLevel"));
 
         Play.AsThief();
         Network.PeerLeaves();
@@ -136,6 +152,19 @@ public class FlowTests
     [Fact]
     public void J23_Fades()
     {
+        Play.Fresh();
+        Host.Load("MainMenu");
+        Host.Frame(100);
+        GameObject white = GameObject.Find("White");
+        Image image = white.GetComponent<Image>();
+        Assert.InRange(image.color.a, 0.55f, 0.65f);
+        Host.Frame(160);
+        Assert.False(white.activeSelf);
+        white.SetActive(true);
+        image.color = Color.white;
+        Play.Tap(KeyCode.Escape);
+        Assert.False(white.activeSelf);
+
         Play.AsThief();
         Texture texture = GameObject.Find("Fade").GetComponent<Fading>().fadeOutTexture;
         float Alpha() => GUI.drawn.Single(d => d.image == texture).color.a;
@@ -146,18 +175,6 @@ public class FlowTests
         GameObject.Find("Fade").GetComponent<Fading>().BeginFade(1);
         Host.Frame(10);
         Assert.InRange(Alpha(), 0.1f, 0.2f);
-
-        GameObject white = new GameObject("White");
-        Image image = white.AddComponent<Image>();
-        white.AddComponent<FadeOut>();
-        Host.Frame(100);
-        Assert.InRange(image.color.a, 0.55f, 0.65f);
-        Host.Frame(160);
-        Assert.False(white.activeSelf);
-        white.SetActive(true);
-        image.color = Color.white;
-        Play.Tap(KeyCode.Escape);
-        Assert.False(white.activeSelf);
     }
 
     [Fact]

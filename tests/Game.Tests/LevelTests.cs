@@ -123,6 +123,9 @@ public class LevelTests
         Assert.False(GameObject.Find("Roof").GetComponent<MeshRenderer>().enabled);
         Assert.False(ui.activeSelf);
         Assert.False(thief.transform.FindChild("Camera").gameObject.activeSelf);
+        Host.Frame(300);
+        Assert.Equal(end.ToString(), trans.transform.position.ToString());
+        Assert.False(trans.GetComponent<CamTrans>().enabled);
         Assert.Empty(Host.errors);
     }
 

@@ -70,12 +70,15 @@ public class MenuTests
         Assert.Contains("Host", GUI.Texts());
         Assert.DoesNotContain("Connect  to:127.0.0.1 Rival", GUI.Texts());
 
+        GUI.Type("elsewhere");
+        Host.Frame();
         GUI.ClickButton("Lobby");
         Host.Frame(4);
         GUI.ClickButton("Connect  to:127.0.0.1 Rival");
         Host.Frame();
         Assert.True(Network.isClient);
         Assert.Equal("MPLobby", Application.loadedLevelName);
+        Assert.Equal("127.0.0.1", global::Menu.IPAddress);
         Assert.Empty(Host.errors);
     }
 
@@ -169,6 +172,10 @@ public class MenuTests
         screens.ScreenModeToggle();
         screens.SaveOptions();
         Assert.Equal((1920, 1080, false), (Screen.width, Screen.height, Screen.fullScreen));
+        screens.ScreenModeToggle();
+        screens.ScreenModeToggle();
+        screens.SaveOptions();
+        Assert.False(Screen.fullScreen);
         Assert.Equal(4, QualitySettings.GetQualityLevel());
 
         screens.AreYouSure();
@@ -209,7 +216,7 @@ public class MenuTests
     [Fact]
     public void An_empty_address_shows_the_connection_error_until_OK()
     {
-        Menu();
+        GameObject root = Menu();
         GUI.Type("");
         Host.Frame();
         GUI.ClickButton("Direct Connect(IP)");
@@ -221,6 +228,14 @@ public class MenuTests
         Assert.DoesNotContain("EmptyConnectTarget", GUI.Texts());
         Assert.Contains("Host", GUI.Texts());
         Assert.False(Network.isClient);
+
+        root.GetComponent<global::Menu>().TextChange("");
+        root.GetComponent<global::Menu>().DirectConnect();
+        Host.Frame();
+        Assert.Contains("Connection Error: EmptyConnectTarget", GUI.Texts());
+        GUI.ClickButton("OK");
+        Host.Frame(2);
+        Assert.Contains("Host", GUI.Texts());
     }
 
     [Fact]
