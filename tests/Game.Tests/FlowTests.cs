@@ -84,11 +84,7 @@ public class FlowTests
         Assert.Equal("MainMenu", Application.loadedLevelName);
 
         Network.sent.Clear();
-        GUI.ClickButton("Host");
-        Host.Frame();
-        Network.PeerJoins();
-        Host.Frame();
-        GameObject.Find("Lobby").GetComponent<Lobby>().StartTheGame();
+        Play.HostFromMenu().StartTheGame();
         Host.Frame(2);
         Assert.Equal("prototype_model", Application.loadedLevelName);
         Assert.False(Play.Sent("QuitLevel"));

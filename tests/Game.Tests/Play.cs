@@ -28,6 +28,12 @@ static class Play
         Fresh();
         Host.Load("MainMenu");
         Host.Frame();
+        return HostFromMenu();
+    }
+
+    /// <summary>Hosts from the menu on screen, with the second player joined.</summary>
+    public static Lobby HostFromMenu()
+    {
         GUI.ClickButton("Host");
         Host.Frame();
         Network.PeerJoins();
