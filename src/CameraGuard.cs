@@ -140,8 +140,6 @@ public class CameraGuard : MonoBehaviour
 			Vector3 vec1 = new Vector3 (xCircle, _dir.y, zCircle);
 			float angle = Vector3.Angle (_dir, vec1);
 
-			angle *= Mathf.Rad2Deg;
-
 			if (angle > 180) {
 				angle = 360 - angle;
 				angle = -angle;
@@ -192,13 +190,13 @@ public class CameraGuard : MonoBehaviour
 				if (mDir)
 				{
 					t.eulerAngles += new Vector3 (0, rotateSpeed * Time.deltaTime, 0);
-					if (t.eulerAngles.y >= startRotY + maxRotation)
+					if (Mathf.DeltaAngle (startRotY, t.eulerAngles.y) >= maxRotation)
 						mDir = false;		
 				}
 				else 
 				{	
 					t.eulerAngles -= new Vector3 (0, rotateSpeed * Time.deltaTime, 0);
-					if (t.eulerAngles.y <= startRotY - maxRotation) 
+					if (Mathf.DeltaAngle (startRotY, t.eulerAngles.y) <= -maxRotation)
 						mDir = true;
 				}
 			}

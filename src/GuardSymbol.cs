@@ -118,7 +118,7 @@ using UnityEngine;
                 pos = new Vector2(pos1.x, pos1.y);
             }
             Vector2 a, b;
-            a = new Vector2(pos.x - screenLookAt.y, pos.y - screenLookAt.y);
+            a = new Vector2(pos.x - screenLookAt.x, pos.y - screenLookAt.y);
             b = new Vector2(pos.x, pos.y);
             a.Normalize();
             // Adding 810 keeps the sum positive before the modulo; 810 is 720 plus a 90 degree

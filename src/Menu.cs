@@ -95,7 +95,6 @@ public class Menu : MonoBehaviour
         connectingText.GetComponent<Text>().text = "Attempting to connect to the server";
         Debug.Log("Connecting to server at " + IPAddress);
         NetworkConnectionError netConErr = Network.Connect(IPAddress, 25565);
-        netConErr = NetworkConnectionError.InvalidPassword;
         
         while(netConErr == NetworkConnectionError.InvalidPassword)
         {
@@ -111,7 +110,7 @@ public class Menu : MonoBehaviour
     public void Host()
     {
         AddToMaster();
-        hostClicked = true;
+        hostClicked = Network.isServer;
     }
 
     /// <summary>
@@ -178,7 +177,7 @@ public class Menu : MonoBehaviour
                 if (GUI.Button(GetRect(45f, 30f, 10f, 5f), "Host"))
                 {
                     AddToMaster();
-                    hostClicked = true;
+                    hostClicked = Network.isServer;
                 }
 
                 if (GUI.Button(GetRect(45f, 40f, 10f, 5f), "Lobby"))
@@ -283,9 +282,10 @@ public class Menu : MonoBehaviour
         MasterServer.ipAddress = LobbyServerIP;
         MasterServer.port = 25564;
         MasterServer.updateRate = 10;
-        // Registers under game type "Game", with the device name as the game name shown in lobby
-        // buttons.
-        MasterServer.RegisterHost("Game", SystemInfo.deviceName);
+        // Once the server is up, registers under game type "Game", with the device name as the game
+        // name shown in lobby buttons.
+        if (netConErr == NetworkConnectionError.NoError)
+            MasterServer.RegisterHost("Game", SystemInfo.deviceName);
 
         if (netConErr != NetworkConnectionError.NoError)
         {

@@ -10,7 +10,9 @@ public class Painting : MonoBehaviour
 
     void OnTriggerStay(Collider other)
     {
-        // Assumes every collider in the trigger has a "Camera" child, not just the FPSPlayer.
+        // Only the FPSPlayer has the "Camera" child the angle is measured from.
+        if (other.tag != "FPSPlayer")
+            return;
         Vector3 targetDir = transform.position - other.transform.FindChild("Camera").transform.position;
         Vector3 forward = other.transform.FindChild("Camera").transform.forward;
         angle = Vector3.Angle(targetDir, forward);

@@ -58,7 +58,7 @@ public class SwitchSide : MonoBehaviour {
             lobbydata = MasterServer.PollHostList();
         }
         // Host() and DirectConnect() set their flags on first call, so each runs only once per
-        // scene load.
+        // scene load, unless the connect call fails at once.
         if (isHost == true)
         {
             if (!hostClicked)
@@ -92,9 +92,10 @@ public class SwitchSide : MonoBehaviour {
             switched = true;
         }
 
-        // Ready stays true once set, so StartLevel is sent again on every fixed step from then on.
+        // Ready is cleared once StartLevel is sent, so it goes out once per join.
         if (Ready == true)
         {
+            Ready = false;
             Debug.Log("Server is thief: " + NetworkManager.ServerIsThief + ", Networkmanager is RTS: " + NetworkManager.isRTS + ", isThief: " + NetworkManager.isThief);
             // AllBuffered also delivers the call to players who connect later.
             nView.RPC("StartLevel", RPCMode.AllBuffered);
@@ -141,12 +142,12 @@ public class SwitchSide : MonoBehaviour {
         Debug.Log("Connecting to server at " + Menu.IPAddress);
         // The port must match the one passed to InitializeServer in AddToMaster.
         var error = Network.Connect(Menu.IPAddress, 25565);
-        // The result is overwritten with NoError, so the error branch below never runs.
-        error = NetworkConnectionError.NoError;
 
         if (error != NetworkConnectionError.NoError)
         {
             networkError = "Connection Error: " + error.ToString();
+            // FixedUpdate tries again on the next step.
+            connecting = false;
         }
     }
 
@@ -154,8 +155,6 @@ public class SwitchSide : MonoBehaviour {
     {
         Debug.Log("Connecting to server at " + Menu.IPAddress);
         var error = Network.Connect(Menu.IPAddress, 25565);
-        error = NetworkConnectionError.InvalidPassword;
-        // The error is never updated inside the loop, so this waits for ever once entered.
         while (error == NetworkConnectionError.InvalidPassword)
         {
             yield return new WaitForEndOfFrame();
@@ -233,7 +232,8 @@ public class SwitchSide : MonoBehaviour {
         MasterServer.port = 25564;
         MasterServer.updateRate = 10;
         // Game type "Game" must match the string passed to RequestHostList in OpenLobby.
-        MasterServer.RegisterHost("Game", SystemInfo.deviceName);
+        if (error == NetworkConnectionError.NoError)
+            MasterServer.RegisterHost("Game", SystemInfo.deviceName);
         
         if (error != NetworkConnectionError.NoError)
         {

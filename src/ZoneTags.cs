@@ -69,9 +69,8 @@ public class ZoneTags : MonoBehaviour
 
             if (gameObject.tag == FPSController.CurrentZone && !saturating)
             {
-                // When not fading, alpha is held at height/80 instead, e.g. 0.375 at y 36, lower
-                // than the fade ceiling.
-                sprite.color = new Color(1f, 1f, 1f, (RTScam.transform.position.y - 6f) / 80f);
+                // When not fading, alpha is held at the fade ceiling, which follows the camera height.
+                sprite.color = new Color(1f, 1f, 1f, (RTScam.transform.position.y - 6f) / 60f);
                 
             }
         }

@@ -141,11 +141,8 @@ namespace UnityEngine
         public static float Atan2(float y, float x) => (float)Math.Atan2(y, x);
         public static float Clamp(float v, float min, float max) => v < min ? min : v > max ? max : v;
         public static float Clamp01(float v) => Clamp(v, 0, 1);
-        public static float LerpAngle(float a, float b, float t)
-        {
-            float d = ((b - a) % 360 + 540) % 360 - 180;
-            return a + d * Clamp01(t);
-        }
+        public static float DeltaAngle(float a, float b) => ((b - a) % 360 + 540) % 360 - 180;
+        public static float LerpAngle(float a, float b, float t) => a + DeltaAngle(a, b) * Clamp01(t);
     }
 
     public static class Random

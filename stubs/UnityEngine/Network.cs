@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public enum RPCMode { Server, Others, All, OthersBuffered, AllBuffered }
     public enum NetworkDisconnection { LostConnection, Disconnected }
-    public enum NetworkConnectionError { NoError = 0, EmptyConnectTarget = -4, InvalidPassword = 23 }
+    public enum NetworkConnectionError { NoError = 0, CreateSocketOrThreadFailure = -2, EmptyConnectTarget = -4, InvalidPassword = 23 }
 
     public struct NetworkPlayer
     {
@@ -43,11 +43,14 @@ namespace UnityEngine
 
         public static NetworkPlayer[] connections => peers.ToArray();
         public static NetworkPlayer player => new NetworkPlayer();
+        /// <summary>Host: ports that another program on this machine holds.</summary>
+        public static readonly HashSet<int> portsInUse = new HashSet<int>();
 
-        internal static void Reset() { isServer = isClient = false; peers.Clear(); sent.Clear(); MasterServer.Reset(); }
+        internal static void Reset() { isServer = isClient = false; peers.Clear(); sent.Clear(); portsInUse.Clear(); MasterServer.Reset(); }
 
         public static NetworkConnectionError InitializeServer(int connections, int port, bool useNat)
         {
+            if (portsInUse.Contains(port)) return NetworkConnectionError.CreateSocketOrThreadFailure;
             isServer = true;
             return NetworkConnectionError.NoError;
         }

@@ -121,15 +121,20 @@ public class CommanderTests
         Assert.Equal(0.8f, sound.pitch);
         Assert.True(Play.Sent("UnSawPlayer"));
 
-        float min = 360, max = 0;
+        Transform north = Object.Instantiate(AssetPool.CameraGuard, new Vector3(0, 4, -30), Quaternion.Euler(0, 10, 0)).transform;
+        float min = 360, max = 0, northMin = 0, northMax = 0;
         for (int i = 0; i < 600; i++)
         {
             Host.Frame();
             min = System.Math.Min(min, cam.eulerAngles.y);
             max = System.Math.Max(max, cam.eulerAngles.y);
+            northMin = System.Math.Min(northMin, Mathf.DeltaAngle(10, north.eulerAngles.y));
+            northMax = System.Math.Max(northMax, Mathf.DeltaAngle(10, north.eulerAngles.y));
         }
         Assert.InRange(min, 59.5f, 60.5f);
         Assert.InRange(max, 119.5f, 120.5f);
+        Assert.InRange(northMin, -30.5f, -29.5f);
+        Assert.InRange(northMax, 29.5f, 30.5f);
     }
 
     [Fact]

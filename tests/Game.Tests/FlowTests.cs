@@ -106,9 +106,11 @@ public class FlowTests
         Assert.True(SwitchSide.isHost && Network.isServer);
         Assert.True(NetworkManager.isRTS);
         Assert.False(NetworkManager.isThief || NetworkManager.ServerIsThief);
+        Network.sent.Clear();
         Network.PeerJoins();
+        Host.Broadcast("FixedUpdate");
         Host.Frame();
-        Assert.True(Play.Sent("StartLevel"));
+        Assert.Single(Network.sent, s => s.name == "StartLevel");
         Assert.Equal("prototype_model", Application.loadedLevelName);
         Assert.True(NetworkManager.RTS.GetComponent<NetworkView>().isMine);
 
@@ -121,8 +123,12 @@ public class FlowTests
         Network.PeerRPC(Play.View("Lobby"), "StartLevel");
         Host.Frame();
         Assert.True(NetworkManager.isRTS);
+        Menu.IPAddress = "";
         Network.PeerRPC(Play.View("Restart"), "SwitchSides");
         Host.Frame(2);
+        Assert.False(Network.isClient);
+        Menu.IPAddress = "127.0.0.1";
+        Host.Frame();
         Assert.Equal("SwitchSide", Application.loadedLevelName);
         Assert.True(Network.isClient);
         Assert.True(NetworkManager.isThief);
@@ -143,6 +149,15 @@ public class FlowTests
         Assert.True(NetworkManager.isRTS);
         Assert.False(NetworkManager.isThief || NetworkManager.ServerIsThief);
         Assert.Empty(Host.errors);
+
+        Play.Fresh();
+        SwitchSide.isHost = true;
+        Network.portsInUse.Add(25565);
+        Host.Load("SwitchSide");
+        Host.Frame();
+        MasterServer.RequestHostList("Game");
+        Host.Frame(2);
+        Assert.Empty(MasterServer.PollHostList());
     }
 
     [Fact]

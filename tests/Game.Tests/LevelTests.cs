@@ -160,6 +160,10 @@ public class LevelTests
         GameObject painting = GameObject.Find("Painting");
         Program.WalkTo(thief.transform, new Vector3(3, 1, 9), 0.2f);
         Assert.Contains(GUI.drawn, d => d.image == AssetPool.StraightenPainting);
+        Scenes.Obj("Guard").At(3, 1, 10).AddComponent<CharacterController>();
+        Host.Frame(2);
+        Assert.Contains(GUI.drawn, d => d.image == AssetPool.StraightenPainting);
+        Assert.Empty(Host.errors);
         Input.Click(new Vector3(640, 360, 0));
         Host.Frame();
         Assert.Equal(0, painting.transform.eulerAngles.x, 3);

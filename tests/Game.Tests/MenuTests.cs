@@ -48,6 +48,18 @@ public class MenuTests
         Assert.True(lobby.textJoined.activeSelf);
         Assert.False(lobby.textWaiting.activeSelf);
         Assert.Empty(Host.errors);
+
+        Menu();
+        Network.portsInUse.Add(25565);
+        GUI.ClickButton("Host");
+        Host.Frame(2);
+        Assert.Contains("CreateSocketOrThreadFailure", GUI.Texts());
+        GUI.ClickButton("OK");
+        Host.Frame(2);
+        Assert.Contains("Host", GUI.Texts());
+        MasterServer.RequestHostList("Game");
+        Host.Frame(2);
+        Assert.Empty(MasterServer.PollHostList());
     }
 
     [Fact]
