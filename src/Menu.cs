@@ -282,14 +282,16 @@ public class Menu : MonoBehaviour
         MasterServer.ipAddress = LobbyServerIP;
         MasterServer.port = 25564;
         MasterServer.updateRate = 10;
-        // Once the server is up, registers under game type "Game", with the device name as the game
-        // name shown in lobby buttons.
-        if (netConErr == NetworkConnectionError.NoError)
-            MasterServer.RegisterHost("Game", SystemInfo.deviceName);
 
         if (netConErr != NetworkConnectionError.NoError)
         {
             networkError = netConErr.ToString();
+        }
+        else
+        {
+            // Once the server is up, registers under game type "Game", with the device name as the
+            // game name shown in lobby buttons.
+            MasterServer.RegisterHost("Game", SystemInfo.deviceName);
         }
     }
 

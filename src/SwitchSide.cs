@@ -231,13 +231,15 @@ public class SwitchSide : MonoBehaviour {
         MasterServer.ipAddress = LobbyServerIP;
         MasterServer.port = 25564;
         MasterServer.updateRate = 10;
-        // Game type "Game" must match the string passed to RequestHostList in OpenLobby.
-        if (error == NetworkConnectionError.NoError)
-            MasterServer.RegisterHost("Game", SystemInfo.deviceName);
         
         if (error != NetworkConnectionError.NoError)
         {
             networkError = error.ToString();
+        }
+        else
+        {
+            // Game type "Game" must match the string passed to RequestHostList in OpenLobby.
+            MasterServer.RegisterHost("Game", SystemInfo.deviceName);
         }
         Debug.Log("Error? " + error);
     }
