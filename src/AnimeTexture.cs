@@ -12,23 +12,23 @@ public class AnimeTexture
     private int currentFrame = 0;
 
     private long oldTime;
-    private Stopwatch s = new Stopwatch();
+    private Stopwatch stopwatch = new Stopwatch();
 
-    public AnimeTexture(string n, int amount)
+    public AnimeTexture(string PathandName, int amount)
     {
-        s.Reset();
-        s.Start();
-        LoadFrames(n, amount);
+        stopwatch.Reset();
+        stopwatch.Start();
+        LoadFrames(PathandName, amount);
     }
     public Texture2D GetFrame()
     {
         // Moves at most one frame per call, after more than 16 ms, about 60 fps; slow callers play
         // it slower.
-        if(s.ElapsedMilliseconds > 16)
+        if(stopwatch.ElapsedMilliseconds > 16)
         {
             currentFrame++;
-            s.Reset();
-            s.Start();
+            stopwatch.Reset();
+            stopwatch.Start();
             if (currentFrame >= frames.Count)
                 currentFrame = 0;
         }

@@ -12,7 +12,7 @@ using UnityEngine.UI;
 public class FPSController : MonoBehaviour 
 {
 	Transform t;
-	CharacterController r;
+	CharacterController controller;
 	Transform cam;
     Transform thief;
     AudioSource audio;
@@ -95,7 +95,7 @@ public class FPSController : MonoBehaviour
         }
         MusicScript.isStolen = false;
         t = transform;
-        r = t.GetComponent<CharacterController>();
+        controller = t.GetComponent<CharacterController>();
         cam = t.FindChild("Camera");
         anim = t.FindChild("thief_ani").GetComponent<Animation>();
 
@@ -206,8 +206,8 @@ public class FPSController : MonoBehaviour
 	[RPC]
 	public void SendZoneMessage(string message, string colortag)
 	{
-		RTSController a = GameObject.FindGameObjectWithTag("RTSPlayer").GetComponent<RTSController>();
-		a.zoneMessage = message;
+		RTSController rts = GameObject.FindGameObjectWithTag("RTSPlayer").GetComponent<RTSController>();
+		rts.zoneMessage = message;
 		CurrentZone = colortag;
 	}
 
@@ -520,9 +520,9 @@ public class FPSController : MonoBehaviour
             RaycastHit hitPoint;
             // Extends the ground check to 0.6 of the controller height below the center, because
             // CharacterController.isGrounded alone can drop out on slopes and steps.
-            raycastGrounded = Physics.Raycast(t.position, -Vector3.up, out hitPoint, r.height/2 + r.height/10);
+            raycastGrounded = Physics.Raycast(t.position, -Vector3.up, out hitPoint, controller.height/2 + controller.height/10);
 
-            if(r.isGrounded || raycastGrounded)
+            if(controller.isGrounded || raycastGrounded)
             {
                 IsGrounded = true;
             }
@@ -724,11 +724,11 @@ public class FPSController : MonoBehaviour
                 // and finally move the character controller
                 if (running)
                 {
-                    r.Move(moveVector * runSpeed * Time.fixedDeltaTime);
+                    controller.Move(moveVector * runSpeed * Time.fixedDeltaTime);
                 }
                 else
                 {
-                    r.Move(moveVector * moveSpeed * Time.fixedDeltaTime);
+                    controller.Move(moveVector * moveSpeed * Time.fixedDeltaTime);
                 }
             }
         }

@@ -6,7 +6,7 @@ using UnityEngine;
     /// </summary>
     public class FadeOut : MonoBehaviour
     {
-        private float fadeTime = 0.2f;
+        private float fadeSpeed = 0.2f;
 
         void Start()
         {
@@ -26,7 +26,7 @@ using UnityEngine;
 
             if (a > 0)
             {
-                a -= fadeTime * Time.deltaTime;
+                a -= fadeSpeed * Time.deltaTime;
                 gameObject.GetComponent<UnityEngine.UI.Image>().color = new Color(1f, 1f, 1f, a);
             } else
             {

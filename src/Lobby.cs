@@ -99,17 +99,17 @@ public class Lobby : MonoBehaviour
 	}
 
 	/// <summary>
-	/// p is true when the server is the thief. Both peers run this, so it must be sent with the
-	/// same meaning from either side.
+	/// Both peers run this, so serverIsThief must be sent with the same meaning from either
+	/// side.
 	/// </summary>
 	[RPC]
-	void SetThiefPlayer(bool p)
+	void SetThiefPlayer(bool serverIsThief)
 	{
-	    NetworkManager.ServerIsThief = p;
-	    if (p != Network.isServer)
+	    NetworkManager.ServerIsThief = serverIsThief;
+	    if (serverIsThief != Network.isServer)
 	    {
-	        // The wording follows this player's own role: p on the client, the opposite on the
-	        // server.
+	        // The wording follows this player's own role: serverIsThief on the client, the
+	        // opposite on the server.
 	        textLbl.GetComponent<Text>().text = "Connected, you will play as the Guard";
         }
 		else
@@ -118,14 +118,14 @@ public class Lobby : MonoBehaviour
         }
 	    if (Network.isServer)
 	    {
-	        NetworkManager.isRTS = !p;
-	        NetworkManager.isThief = p;
+	        NetworkManager.isRTS = !serverIsThief;
+	        NetworkManager.isThief = serverIsThief;
 	    }
 	    else
 	    {
-            NetworkManager.ServerIsThief = p;
-	        NetworkManager.isThief = !p;
-	        NetworkManager.isRTS = p;
+            NetworkManager.ServerIsThief = serverIsThief;
+	        NetworkManager.isThief = !serverIsThief;
+	        NetworkManager.isRTS = serverIsThief;
 	    }
 	}
 
@@ -134,8 +134,8 @@ public class Lobby : MonoBehaviour
 	    if (Network.isServer)
 	    {
 	        Debug.Log("Set yourself the thief");
-	        // The client sends the inverse value because p always means whether the server is the
-	        // thief.
+	        // The client sends the inverse value because the argument always means whether the
+	        // server is the thief.
 	        nView.RPC("SetThiefPlayer", RPCMode.AllBuffered, true);
 	    } else
 	    {
