@@ -207,8 +207,7 @@ public class CameraGuard : MonoBehaviour
 	public bool CanSeePlayer (GameObject player)
 	{
 		RaycastHit hit;
-		Vector3 dir = Vector3.zero;
-		dir = player.transform.position - transform.position;
+		Vector3 dir = player.transform.position - transform.position;
 		dir.Normalize ();
 
 		var distance = Vector3.Distance (transform.position, player.transform.position);

@@ -745,9 +745,7 @@ public class FPSController : MonoBehaviour
                 //Create a ray from the new camera position in the direction of the player,
                 //if the raycast hits a wall, replace the new camera position with the position of the hit point. 
                 RaycastHit hit;
-                Vector3 rayTest = Vector3.zero;
-
-                rayTest = cam.transform.position - transform.position;
+                Vector3 rayTest = cam.transform.position - transform.position;
                 rayTest.Normalize();
                 // Keeps the camera within 3 units of the thief and stops it at walls. The lerp
                 // restarts from zero after each hit so it does not snap back.

@@ -42,7 +42,7 @@ using UnityEngine;
                     usingRadar = 0;
                 }
 
-                Texture2D tex = usingRadar == 0 ? animRadarBlue.GetFrame() : usingRadar == 1 ? animRadarWhite.GetFrame() : usingRadar == 2 ? animRadarRed.GetFrame() : animRadarRed.GetFrame();
+                Texture2D tex = usingRadar == 0 ? animRadarBlue.GetFrame() : usingRadar == 1 ? animRadarWhite.GetFrame() : animRadarRed.GetFrame();
 
                 pos.width = 64;
                 pos.height = 64;
@@ -117,9 +117,7 @@ using UnityEngine;
                 //we need it to show it positioned like if it was behind you!
                 pos = new Vector2(pos1.x, pos1.y);
             }
-            Vector2 a, b;
-            a = new Vector2(pos.x - screenLookAt.x, pos.y - screenLookAt.y);
-            b = new Vector2(pos.x, pos.y);
+            Vector2 a = new Vector2(pos.x - screenLookAt.x, pos.y - screenLookAt.y);
             a.Normalize();
             // Adding 810 keeps the sum positive before the modulo; 810 is 720 plus a 90 degree
             // offset.
@@ -128,7 +126,7 @@ using UnityEngine;
             // to keep later GUI calls unrotated.
             Matrix4x4 guiMatrix = GUI.matrix;
             GUIUtility.RotateAroundPivot(angle, new Vector2(pos.x, pos.y));
-            GUI.DrawTexture(new Rect(b.x, b.y, tex.width, tex.height), tex);
+            GUI.DrawTexture(new Rect(pos.x, pos.y, tex.width, tex.height), tex);
             GUI.matrix = guiMatrix;
         }
 

@@ -145,7 +145,7 @@ public class Menu : MonoBehaviour
             gotLobbyData = true;
             for (int i = 0; i < lobbydata.Length; i++)
             {
-                GameObject button = Instantiate(LobbyIPButton, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject button = Instantiate(LobbyIPButton, Vector3.zero, Quaternion.identity);
                 button.name = (i).ToString();
                 lobbyButtons.Add(button);
             }

@@ -139,14 +139,14 @@ public class NetworkManager : MonoBehaviour
 	    GameObject[] spawnPoints = GameObject.FindGameObjectsWithTag("GuardSpawn");
 	    foreach (var element in spawnPoints)
 	    {
-	        GameObject guard1 = Network.Instantiate(AssetPool.Guard,element.transform.position,element.transform.rotation,0) as GameObject;
+	        Network.Instantiate(AssetPool.Guard,element.transform.position,element.transform.rotation,0);
 	    }
 	    //spawn camera guards
 
 	    spawnPoints = GameObject.FindGameObjectsWithTag("CameraSpawn");
 	    foreach (var element in spawnPoints)
 	    {
-	        GameObject camera = Network.Instantiate(AssetPool.CameraGuard, element.transform.position, element.transform.rotation, 0) as GameObject;
+	        Network.Instantiate(AssetPool.CameraGuard, element.transform.position, element.transform.rotation, 0);
 	        Debug.Log("creating camera");
 	    }
 	}

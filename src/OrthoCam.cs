@@ -31,7 +31,7 @@ public class OrthoCam : MonoBehaviour {
                 objectToSteal = GameObject.FindGameObjectWithTag("FPSPlayer").GetComponent<FPSController>().targetToSteal.transform;
                 // A clone is spun, so the object in the level never moves. The clone sits 3 units
                 // in front of this camera.
-                GameObject g = Instantiate(objectToSteal.gameObject, Vector3.zero, Quaternion.identity) as GameObject;
+                GameObject g = Instantiate(objectToSteal.gameObject, Vector3.zero, Quaternion.identity);
                 objectToSteal = g.transform;
                 objectToSteal.position = transform.position + transform.forward * 3;
                 cam = transform.GetComponent<Camera>();
